@@ -41,7 +41,7 @@ namespace CompressProject.Tests
             Directory.CreateDirectory(Path.Combine(source, "empty"));
             Directory.CreateDirectory(Path.Combine(source, "sub"));
             File.WriteAllText(Path.Combine(source, "sub", "a.txt"), "abc");
-            WriteBundle(writer => TarFile.CreateFromDirectory(source, writer, false));
+            WriteBundle(stream => TarFile.CreateFromDirectory(source, stream, false));
             string dest = Path.Combine(dir, "dest");
 
             var result = GZip.Decompress(dir, dest, "Setup.gzip");
