@@ -423,15 +423,16 @@ namespace Install
             if (tabControl1.SelectedItem == tabPage4)
             {
                 //进度条不会关闭
-                if (t1.ThreadState == System.Threading.ThreadState.Running)
+                // Also while t1 sleeps or waits on the dispatcher; it stops when it wakes.
+                if (t1.IsAlive)
                     t1.Suspend();
                 System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show("正在安装程序，退出将无法正确安装,是否还要继续停止？",
                 "提示", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
                 if (result == System.Windows.MessageBoxResult.No)
                 {
-                    // Resume only what was suspended above. Resume on a thread that is not
-                    // suspended throws.
-                    if (t1.ThreadState == System.Threading.ThreadState.Suspended)
+                    // Resume only what was suspended above, or is still to suspend when it
+                    // wakes. Resume on a thread that is neither throws.
+                    if ((t1.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
                         t1.Resume();
                 }
                 else
@@ -549,8 +550,8 @@ namespace Install
         public void ExitInstall()
         {
             // Abort on a suspended thread raises ThreadStateException, so it is resumed first. The
-            // flag test matches Suspended combined with other state bits.
-            if ((t1.ThreadState & System.Threading.ThreadState.Suspended) != 0)
+            // flag test matches Suspended, or a suspend still pending, combined with other bits.
+            if ((t1.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
                 t1.Resume();
             t1.Abort();
             // Runs on the UI thread, so controls are set directly. The progress values count down
