@@ -358,6 +358,8 @@ namespace Install
             key.SetValue("Publisher", "样例软件");
             key.SetValue("DisplayIcon", path + "/1.ico");
             key.SetValue("UninstallString", path + "\\UnInstall.exe");
+            key.Close();
+            runKey.Close();
             loCal.Close();
         }
 
@@ -565,6 +567,7 @@ namespace Install
                runKey.DeleteSubKeyTree("医保理算助手");
                 Thread.Sleep(300);
             }
+            runKey.Close();
             loCal.Close();
 
             //开始运行菜单中的快捷方式 
