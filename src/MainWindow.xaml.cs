@@ -729,6 +729,7 @@ namespace Install
                 {
                     System.Windows.Forms.Application.Exit();
                 }
+                response.Close();
             }
             catch (Exception)
             {
