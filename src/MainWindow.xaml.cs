@@ -505,6 +505,7 @@ namespace Install
                 if (tabControl1.SelectedItem == tabPage4)
                 {
                     //提示显示计时器 
+                   dTimer.Tick -= dTimer_Tick;					// 先移除，每次最小化只挂接一次
                    dTimer.Tick += dTimer_Tick;					// 在计时器到期的每一时间间隔都进行调用 
                     dTimer.Interval = new TimeSpan(0, 0, 1);	// 时间间隔为1秒 
                     dTimer.Start();
