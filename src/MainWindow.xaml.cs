@@ -29,16 +29,16 @@ namespace Install
   
     public partial class MainWindow
     {
-        Thread t1;
+        Thread installThread;
       
         /// <summary>
-        /// Written on the UI thread before t1 starts, then read by t1 and the static shortcut
-        /// helpers.
+        /// Written on the UI thread before the install thread starts, then read by it and the
+        /// static shortcut helpers.
         /// </summary>
         static bool desk = false, run = false;
         static string path = "";
         /// <summary>
-        /// Written by t1 and read by dTimer_Tick for the balloon text.
+        /// Written by the install thread and read by dTimer_Tick for the balloon text.
         /// </summary>
         int filecount = 0;
         public MainWindow()
@@ -63,8 +63,8 @@ namespace Install
         }
         public void choosecolor()
         {
-            // Wrapped in Dispatcher.Invoke so t1 can call it too. Labels lab1..lab5 match tab
-            // indexes 0..4, so renaming a label makes FindName return null.
+            // Wrapped in Dispatcher.Invoke so the install thread can call it too. Labels lab1..lab5
+            // match tab indexes 0..4, so renaming a label makes FindName return null.
             this.Dispatcher.Invoke(new Action(() =>
             {
 
@@ -144,8 +144,8 @@ namespace Install
             Directory.CreateDirectory(path);
             tabControl1.SelectedItem = tabPage4;
             choosecolor();
-            t1 = new Thread(MyInstall);
-            t1.Start();
+            installThread = new Thread(MyInstall);
+            installThread.Start();
         }
 
         //取消2
@@ -174,8 +174,8 @@ namespace Install
         private void MyInstall()
         {
             // picTimer was built on the UI thread in the field initializer, so its Tick runs there
-            // even though Start is called from t1. MyInstall runs once per install, so the handler
-            // is attached once.
+            // even though Start is called from the install thread. MyInstall runs once per install,
+            // so the handler is attached once.
             picTimer.Tick += picTimer_Tick;					// 在计时器到期的每一时间间隔都进行调用 
             picTimer.Interval = new TimeSpan(0, 0, 3);	// 时间间隔为3秒 
             picTimer.Start();
@@ -248,8 +248,9 @@ namespace Install
 
             DeleteSetupFile.CheckDelete();
             Thread.Sleep(300);
-            // Runs on t1, where CheckAccess is false, so returnSchool is called directly. That
-            // works because returnSchool and choosecolor marshal their own control access.
+            // Runs on the install thread, where CheckAccess is false, so returnSchool is called
+            // directly. That works because returnSchool and choosecolor marshal their own control
+            // access.
             returnCB(returnSchool);
         }
 
@@ -425,17 +426,18 @@ namespace Install
             if (tabControl1.SelectedItem == tabPage4)
             {
                 //进度条不会关闭
-                // Also while t1 sleeps or waits on the dispatcher; it stops when it wakes.
-                if (t1.IsAlive)
-                    t1.Suspend();
+                // Also while the install thread sleeps or waits on the dispatcher; it stops when it
+                // wakes.
+                if (installThread.IsAlive)
+                    installThread.Suspend();
                 System.Windows.MessageBoxResult result = System.Windows.MessageBox.Show("正在安装程序，退出将无法正确安装,是否还要继续停止？",
                 "提示", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question);
                 if (result == System.Windows.MessageBoxResult.No)
                 {
                     // Resume only what was suspended above, or is still to suspend when it
                     // wakes. Resume on a thread that is neither throws.
-                    if ((t1.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
-                        t1.Resume();
+                    if ((installThread.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
+                        installThread.Resume();
                 }
                 else
                 {
@@ -554,9 +556,9 @@ namespace Install
         {
             // Abort on a suspended thread raises ThreadStateException, so it is resumed first. The
             // flag test matches Suspended, or a suspend still pending, combined with other bits.
-            if ((t1.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
-                t1.Resume();
-            t1.Abort();
+            if ((installThread.ThreadState & (System.Threading.ThreadState.Suspended | System.Threading.ThreadState.SuspendRequested)) != 0)
+                installThread.Resume();
+            installThread.Abort();
             // Runs on the UI thread, so controls are set directly. The progress values count down
             // 80, 70, 60, 50 before the file loop resets Maximum.
             RegistryKey loCal = Registry.LocalMachine;
