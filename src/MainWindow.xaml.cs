@@ -48,7 +48,7 @@ namespace Install
            
         }
         DispatcherTimer picTimer = new DispatcherTimer();// 不显示计时器 
-        int IsNetxt = 1;
+        int picStep = 1;
         #region 窗体的操作事件
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
@@ -260,26 +260,26 @@ namespace Install
             {
                 // Cycles 1→2→3→1, showing image2, image3 and then image1. Setting 0 in the third
                 // branch lets the shared increment bring it back to 1.
-                if (IsNetxt == 1)
+                if (picStep == 1)
                     {
                         image1.Visibility = System.Windows.Visibility.Hidden;
                         image2.Visibility = System.Windows.Visibility.Visible;
                         image3.Visibility = System.Windows.Visibility.Hidden;
                     }
-                if (IsNetxt == 2)
+                if (picStep == 2)
                     {
                         image1.Visibility = System.Windows.Visibility.Hidden;
                         image2.Visibility = System.Windows.Visibility.Hidden;
                         image3.Visibility = System.Windows.Visibility.Visible;
                     }
-                if (IsNetxt == 3)
+                if (picStep == 3)
                     {
                         image1.Visibility = System.Windows.Visibility.Visible;
                         image2.Visibility = System.Windows.Visibility.Hidden;
                         image3.Visibility = System.Windows.Visibility.Hidden;
-                        IsNetxt = 0;
+                        picStep = 0;
                     }
-                    IsNetxt++;
+                    picStep++;
                 
             }));
         }
