@@ -40,7 +40,7 @@ namespace Install
         /// <summary>
         /// Written by the install thread and read by dTimer_Tick for the balloon text.
         /// </summary>
-        int filecount = 0;
+        int percent = 0;
         public MainWindow()
         {
             InitializeComponent();
@@ -212,7 +212,7 @@ namespace Install
 
                 // Integer percentage for the tray balloon. Example: after the 3rd of 8 entries i
                 // is 4, so (4-1)*100/8 = 37.
-                filecount = Convert.ToInt32(((i - 1) * 100 / count));
+                percent = Convert.ToInt32(((i - 1) * 100 / count));
             }
 
             File.Delete(path + "/Setup.gzip");
@@ -531,7 +531,7 @@ namespace Install
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
-                notifyIcon.BalloonTipText = "正在安装程序..."+"已完成"+filecount+"%";
+                notifyIcon.BalloonTipText = "正在安装程序..."+"已完成"+percent+"%";
             notifyIcon.ShowBalloonTip(2000);
             }));
             // dTimer stops both timers and restores the window itself once the finish tab is
