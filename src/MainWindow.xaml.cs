@@ -3,7 +3,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -207,12 +206,10 @@ namespace Install
                 }));
                 Thread.Sleep(100);
                 i++;
-                int count = result.Files.Count();
-
 
                 // Integer percentage for the tray balloon. Example: after the 3rd of 8 entries i
                 // is 4, so (4-1)*100/8 = 37.
-                percent = Convert.ToInt32(((i - 1) * 100 / count));
+                percent = (i - 1) * 100 / result.FileCount;
             }
 
             File.Delete(path + "/Setup.gzip");
