@@ -245,10 +245,10 @@ namespace Install
 
             DeleteSetupFile.CheckDelete();
             Thread.Sleep(300);
-            // Runs on the install thread, where CheckAccess is false, so returnSchool is called
-            // directly. That works because returnSchool and choosecolor marshal their own control
+            // Runs on the install thread, where CheckAccess is false, so showFinish is called
+            // directly. That works because showFinish and choosecolor marshal their own control
             // access.
-            returnCB(returnSchool);
+            returnCB(showFinish);
         }
 
         void picTimer_Tick(object sender, EventArgs e)
@@ -645,7 +645,7 @@ namespace Install
         }
         #endregion
 
-        private void returnSchool()
+        private void showFinish()
         {
             tabControl1.Dispatcher.Invoke(new Action(() =>
             {
