@@ -228,7 +228,7 @@ namespace Install
                 {
                     lblInfo.Content = "正在安装软件:创建快速启动栏快捷方式";
                 }));
-                CreateRuntimeLnk();
+                CreateQuickLaunchLnk();
                 Thread.Sleep(300);
             }
             lblInfo.Dispatcher.Invoke(new Action(() =>
@@ -319,29 +319,29 @@ namespace Install
         private static void CreateDesktopLnk()
         {
             //创建快捷方式
-            string deskDir = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "//医保理算助手.lnk";
-            CreateLnk(deskDir);
+            string deskLnk = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "//医保理算助手.lnk";
+            CreateLnk(deskLnk);
         }
 
         //创建快速启动栏快捷方式
-        private static void CreateRuntimeLnk()
+        private static void CreateQuickLaunchLnk()
         {
             //创建快捷方式
-            string deskDir = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
+            string quickLaunchLnk = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
                 + "\\Microsoft\\Internet Explorer\\Quick Launch\\"
                 + "医保理算助手.lnk";
-            CreateLnk(deskDir);
+            CreateLnk(quickLaunchLnk);
         }
 
         //创建快捷方式
         private static void CreateProgramLnk()
         {
             //发布到开始菜单 
-            string deskDir = System.Environment.GetFolderPath(Environment.SpecialFolder.StartMenu)
+            string startMenuDir = System.Environment.GetFolderPath(Environment.SpecialFolder.StartMenu)
                 + "\\程序\\" + "医保理算助手";
-            if (!Directory.Exists(deskDir)) Directory.CreateDirectory(deskDir);
-            CreateLnk(deskDir + "/" + "医保理算助手.lnk");
-            CreateLnk(deskDir + "/" + "卸载医保理算助手.lnk", false);
+            if (!Directory.Exists(startMenuDir)) Directory.CreateDirectory(startMenuDir);
+            CreateLnk(startMenuDir + "/" + "医保理算助手.lnk");
+            CreateLnk(startMenuDir + "/" + "卸载医保理算助手.lnk", false);
         }
 
         //新建卸载程序
@@ -571,16 +571,16 @@ namespace Install
             loCal.Close();
 
             //开始运行菜单中的快捷方式 
-            string deski = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) +
+            string startMenuLnk = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) +
                        "\\程序\\" + "医保理算助手" + "\\" + "医保理算助手.lnk";
-            string unDeski = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) +
+            string unInstallLnk = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) +
                       "\\程序\\" + "医保理算助手" + "\\" + "卸载医保理算助手.lnk";
-            if (File.Exists(deski))
+            if (File.Exists(startMenuLnk))
             {
                 lblInfo.Content = "正在卸载程序:删除开始菜单中的快捷方式";
                 prb.Value = 70;
-                File.Delete(deski);
-                File.Delete(unDeski);
+                File.Delete(startMenuLnk);
+                File.Delete(unInstallLnk);
                 Thread.Sleep(300);
             }
             if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) +
@@ -590,23 +590,23 @@ namespace Install
                "\\程序\\" + "医保理算助手" + "\\",true);
             }
             //删除快速启动栏的快捷方式
-            string deskrun = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
+            string quickLaunchLnk = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)
                    + "\\Microsoft\\Internet Explorer\\Quick Launch\\"
                    + "医保理算助手.lnk";
-            if (File.Exists(deskrun))
+            if (File.Exists(quickLaunchLnk))
             {
                 lblInfo.Content = "正在卸载程序:删除快速启动栏的快捷方式";
                 prb.Value = 60;
-                File.Delete(deskrun);
+                File.Delete(quickLaunchLnk);
                 Thread.Sleep(300);
             }
             //删除桌面快捷方式快捷方式
-            string deskDir = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "//医保理算助手.lnk";
-            if (File.Exists(deskDir))
+            string deskLnk = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + "//医保理算助手.lnk";
+            if (File.Exists(deskLnk))
             {
                 lblInfo.Content = "正在卸载程序:删除桌面的快捷方式";
                 prb.Value = 50;
-                File.Delete(deskDir);
+                File.Delete(deskLnk);
                 Thread.Sleep(300);
             }
 
