@@ -281,14 +281,14 @@ namespace Install
             }));
         }
         //创建快捷方式
-        private static void CreateLnk(string lnkPath, bool desk = true)
+        private static void CreateLnk(string lnkPath, bool mainProgram = true)
         {
             // An existing shortcut of the same name is kept, not overwritten.
             if (!File.Exists(lnkPath))
             {
                 WshShell shell = new WshShell();
                 IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(lnkPath);
-                if (desk)
+                if (mainProgram)
                     shortcut.TargetPath = path + "/huadaoyibao.exe";
                 else
                     shortcut.TargetPath = path + "/UnInstall.exe";
@@ -297,7 +297,7 @@ namespace Install
                 string proName = Assembly.GetEntryAssembly().GetName().Name;
                 string proVer = Assembly.GetEntryAssembly().GetName().Version.ToString();
                 shortcut.Description = proName + proVer;
-                if (desk)
+                if (mainProgram)
                 {
                     shortcut.IconLocation = path + "/huadaoyibao.exe";
                     // The later assignment is the one saved, so the icon comes from the .ico files
