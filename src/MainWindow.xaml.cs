@@ -347,30 +347,30 @@ namespace Install
         //新建卸载程序
         private static void CreateProgram()
         {
-            RegistryKey loCal = Registry.LocalMachine;
+            RegistryKey localMachine = Registry.LocalMachine;
             // Writing under HKLM needs administrative rights. UninstallString points at
             // UnInstall.exe, the one file ExitInstall's loop keeps.
-            RegistryKey runKey = loCal.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall", true);
-            RegistryKey key = runKey.CreateSubKey("医保理算助手");
+            RegistryKey uninstallKey = localMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall", true);
+            RegistryKey key = uninstallKey.CreateSubKey("医保理算助手");
             key.SetValue("DisplayName", "医保理算助手");
             key.SetValue("Publisher", "样例软件");
             key.SetValue("DisplayIcon", path + "/1.ico");
             key.SetValue("UninstallString", path + "\\UnInstall.exe");
             key.Close();
-            runKey.Close();
-            loCal.Close();
+            uninstallKey.Close();
+            localMachine.Close();
         }
 
 
         private static void AutomaticRun()
         {
-            RegistryKey loCal = Registry.LocalMachine.OpenSubKey(@"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-            if (loCal == null)
+            RegistryKey runKey = Registry.LocalMachine.OpenSubKey(@"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+            if (runKey == null)
             {
-                loCal = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
+                runKey = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
             }
-            loCal.SetValue("医保理算助手", path+@"\huadaoyibao.exe");
-            loCal.Close();
+            runKey.SetValue("医保理算助手", path+@"\huadaoyibao.exe");
+            runKey.Close();
         }
         private void UpdateAutoStar()
         {
@@ -558,17 +558,17 @@ namespace Install
             installThread.Abort();
             // Runs on the UI thread, so controls are set directly. The progress values count down
             // 80, 70, 60, 50 before the file loop resets Maximum.
-            RegistryKey loCal = Registry.LocalMachine;
-            RegistryKey runKey = loCal.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall", true);
-            if (runKey.OpenSubKey("医保理算助手") != null)
+            RegistryKey localMachine = Registry.LocalMachine;
+            RegistryKey uninstallKey = localMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Uninstall", true);
+            if (uninstallKey.OpenSubKey("医保理算助手") != null)
             {
                 lblInfo.Content = "正在卸载程序:移除注册表信息";
                 prb.Value = 80;
-               runKey.DeleteSubKeyTree("医保理算助手");
+               uninstallKey.DeleteSubKeyTree("医保理算助手");
                 Thread.Sleep(300);
             }
-            runKey.Close();
-            loCal.Close();
+            uninstallKey.Close();
+            localMachine.Close();
 
             //开始运行菜单中的快捷方式 
             string startMenuLnk = Environment.GetFolderPath(Environment.SpecialFolder.StartMenu) +
