@@ -378,17 +378,17 @@ namespace Install
             // or Element returns null here.
             string configUserPath = path + @"\UserConfig.xml";//配置文件中日志路径
 
-            XDocument xele = XDocument.Load(configUserPath);
-            XElement x1 = xele.Root;
-            XElement xque1 = x1.Element("AutoStar");
+            XDocument config = XDocument.Load(configUserPath);
+            XElement root = config.Root;
+            XElement autoStar = root.Element("AutoStar");
             if (chOpenRun.IsChecked == true)
             {
-                xque1.Value = "True";
+                autoStar.Value = "True";
             }
             else{
-                xque1.Value = "False";
+                autoStar.Value = "False";
             }
-            xele.Save(configUserPath);
+            config.Save(configUserPath);
 
         }
         #endregion
