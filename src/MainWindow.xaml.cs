@@ -702,8 +702,8 @@ namespace Install
                                    if (response.StatusCode == HttpStatusCode.OK)
                 {
                     //创建收藏夹路径
-                    string strDesktop = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
-                    string strFavPath = strDesktop;
+                    string strFavorites = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
+                    string strFavPath = strFavorites;
                     if (!string.IsNullOrEmpty(folderName))
                     {
                         strFavPath = strFavPath + "/" + folderName;
@@ -712,11 +712,11 @@ namespace Install
                     }
 
                     //执行创建
-                    WshShell newFavUrl = new WshShellClass();
+                    WshShell shell = new WshShellClass();
                     IWshShortcut favUrlLnk = null;
                     try
                     {
-                        favUrlLnk = newFavUrl.CreateShortcut(strDesktop + "/" + saveName + ".lnk") as IWshShortcut;
+                        favUrlLnk = shell.CreateShortcut(strFavorites + "/" + saveName + ".lnk") as IWshShortcut;
                         favUrlLnk.TargetPath = url;
                         favUrlLnk.Save();
                     }
