@@ -697,9 +697,9 @@ namespace Install
             try
             {
                 HttpWebResponse response = (HttpWebResponse)req.GetResponse();
-                                   // Any status other than 200, or any exception, ends in
-                                   // Application.Exit instead of a shortcut.
-                                   if (response.StatusCode == HttpStatusCode.OK)
+                // Any status other than 200, or any exception, ends in
+                // Application.Exit instead of a shortcut.
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     //创建收藏夹路径
                     string strFavorites = Environment.GetFolderPath(Environment.SpecialFolder.Favorites);
